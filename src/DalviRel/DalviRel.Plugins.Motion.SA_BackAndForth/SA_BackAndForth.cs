@@ -164,6 +164,14 @@ namespace DalviRel.Plugins.Motion.SA_BackAndForth
             }
         }
 
+        private void WaitStable()
+        {
+            while (!bHalted && !servoController_.AxisIsStable(iAxis_))
+            {
+                Thread.Sleep(10);
+            }
+        }
+
         public void Halt()
         {
             servoController_.AxisHalt(iAxis_);
