@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DalviRel.I.Services.DomainServices;
 using DalviRel.Plugins.Motion;
@@ -60,6 +61,17 @@ public class SA_BackAndForthTests
         _Motion.Halt();
         Assert.True(_Run.Join(5000));
         Assert.Contains("AxisHalt 0", controller_.Commands);
+    }
+
+    [Fact]
+    public void HaltInIntervalEndsDefaultConfigRunWithNoMoreMoves()
+    {
+        var _Motion = Prepare("");
+        var _Run = Task.Run(_Motion.Run);
+        SpinWait.SpinUntil(() => controller_.Commands.Count > 0, 5000);
+        _Motion.Halt();
+        Assert.True(_Run.Wait(5000));
+        Assert.Equal("AxisHalt 0", controller_.Commands.Last());
     }
 
     [Fact]

@@ -87,7 +87,7 @@ namespace DalviRel.Plugins.Motion.SA_BackAndForth
         {
             bHalted = false;
             Running = true;
-            if (double.TryParse(Config_.Velocity, out double _dV))
+            if (double.TryParse(GetConfig().Velocity, out double _dV))
             {
                 servoController_.AxisSetVelocity(iAxis_, _dV);
                 Logger_.Info(string.Format("Vel: {0}", _dV));
@@ -149,6 +149,10 @@ namespace DalviRel.Plugins.Motion.SA_BackAndForth
                 Thread.Sleep(Config_.IntervalInMS);
                 Logger_.Info(string.Format("Cycle {0} Mode {1} To: {2}. Done", i, Config_.Mode, Config_.PointA));
             }
+            if (bHalted)
+            {
+                return false;
+            }
             servoController_.AxisToPoint(Config_.Mode, iAxis_, Config_.PointB);
             Logger_.Info(string.Format("Cycle {0} Mode {1} To: {2}", i, Config_.Mode, Config_.PointB));
             WaitStable();
@@ -160,7 +164,7 @@ namespace DalviRel.Plugins.Motion.SA_BackAndForth
             {
                 Thread.Sleep(Config_.IntervalInMS);
                 Logger_.Info(string.Format("Cycle {0} Mode {1} To: {2}. Done", i, Config_.Mode, Config_.PointB));
-                return true;
+                return !bHalted;
             }
         }
 
